@@ -75,7 +75,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        private Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
             {

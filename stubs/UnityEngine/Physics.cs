@@ -51,9 +51,14 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public RigidbodyConstraints2D constraints;
         public bool freezeRotation;
+        internal Vector2 force;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+        // A force acts during the next physics step, an impulse at once.
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (mode == ForceMode2D.Impulse) velocity += force;
+            else this.force += force;
+        }
     }
 
     public struct ContactPoint2D
@@ -114,7 +119,8 @@ namespace UnityEngine
             var velocities = new Dictionary<Rigidbody2D, Vector2>();
             foreach (var body in EngineHost.Live<Rigidbody2D>().ToList())
             {
-                body.velocity += gravity * body.gravityScale * Time.fixedDeltaTime;
+                body.velocity += (gravity * body.gravityScale + body.force) * Time.fixedDeltaTime;
+                body.force = Vector2.zero;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity = new Vector2(0, body.velocity.y);
                 body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
                 velocities[body] = body.velocity;
