@@ -119,11 +119,11 @@ namespace UnityEngine
             var velocities = new Dictionary<Rigidbody2D, Vector2>();
             foreach (var body in EngineHost.Live<Rigidbody2D>().ToList())
             {
+                velocities[body] = body.velocity;
                 body.velocity += (gravity * body.gravityScale + body.force) * Time.fixedDeltaTime;
                 body.force = Vector2.zero;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity = new Vector2(0, body.velocity.y);
                 body.transform.position += (Vector3)(body.velocity * Time.fixedDeltaTime);
-                velocities[body] = body.velocity;
 
                 foreach (var own in colliders.Where(c => c.gameObject == body.gameObject && !c.isTrigger))
                 foreach (var other in colliders.Where(c => c.gameObject != body.gameObject && !c.isTrigger))
