@@ -197,6 +197,7 @@ public class PlayerTests : SceneTest
         Assert.Equal(2f, health.Health);
 
         health.TakeDamage(2);
+        health.TakeDamage(1);
         Run();
         Assert.Equal(0f, Body(player).gravityScale);
         Assert.False(player.GetComponent<CapsuleCollider2D>().enabled);

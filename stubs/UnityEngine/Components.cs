@@ -36,11 +36,11 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         private float _rateOverTime;
-        public bool isPlaying { get; private set; }
         public EmissionModule emission => new EmissionModule(this);
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        // Nothing is drawn, so playing and stopping change nothing.
+        public void Play() { }
+        public void Stop() { }
 
         // A copy of the module still writes through to its system.
         public struct EmissionModule

@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum ForceMode2D { Force, Impulse }
 
     [Flags]
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezeRotation = 4 }
 
     public class PhysicsMaterial2D : Object { }
 
