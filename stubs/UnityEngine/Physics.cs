@@ -102,7 +102,7 @@ namespace UnityEngine
         public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
         {
             var area = new Bounds { center = (pointA + pointB) / 2f, extents = new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y)) / 2f };
-            return Colliders(layerMask).FirstOrDefault(c => Depth(c.bounds, area).x >= 0 && Depth(c.bounds, area).y >= 0);
+            return Colliders(layerMask).FirstOrDefault(c => Depth(c.bounds, area) is { x: >= 0, y: >= 0 });
         }
 
         private static List<Collider2D> Colliders(int layerMask = ~0) =>
@@ -110,6 +110,13 @@ namespace UnityEngine
 
         private static Vector2 Depth(Bounds a, Bounds b) => new Vector2(
             Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x), Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y));
+
+        // The unit normal along the shallower axis of the overlap, pointing from b toward a.
+        private static Vector2 Normal(Bounds a, Bounds b, Vector2 depth)
+        {
+            var away = a.center - b.center;
+            return depth.x < depth.y ? new Vector2(Mathf.Sign(away.x), 0) : new Vector2(0, Mathf.Sign(away.y));
+        }
 
         // Moves each body by gravity and velocity, pushes it out of the solid colliders that it
         // overlaps along the shallower axis, then reports the pairs that started or stopped touching.
@@ -130,8 +137,7 @@ namespace UnityEngine
                 {
                     var depth = Depth(own.bounds, other.bounds);
                     if (depth.x <= 0 || depth.y <= 0) continue;
-                    var away = own.bounds.center - other.bounds.center;
-                    var push = depth.x < depth.y ? new Vector2(Mathf.Sign(away.x) * depth.x, 0) : new Vector2(0, Mathf.Sign(away.y) * depth.y);
+                    var push = Normal(own.bounds, other.bounds, depth) * depth;
                     body.transform.position += (Vector3)push;
                     if (push.x * body.velocity.x < 0) body.velocity = new Vector2(0, body.velocity.y);
                     if (push.y * body.velocity.y < 0) body.velocity = new Vector2(body.velocity.x, 0);
@@ -170,8 +176,7 @@ namespace UnityEngine
         {
             Bounds mine = receiver.bounds, theirs = other.bounds;
             var depth = Depth(mine, theirs);
-            var away = mine.center - theirs.center;
-            var normal = depth.x < depth.y ? new Vector2(Mathf.Sign(away.x), 0) : new Vector2(0, Mathf.Sign(away.y));
+            var normal = Normal(mine, theirs, depth);
             var point = new Vector2(Math.Max(mine.min.x, theirs.min.x) + Math.Max(depth.x, 0) / 2, Math.Max(mine.min.y, theirs.min.y) + Math.Max(depth.y, 0) / 2);
             Vector2 Velocity(Collider2D c) => c.GetComponent<Rigidbody2D>() is { } body && velocities.TryGetValue(body, out var v) ? v : Vector2.zero;
             return new Collision2D
