@@ -16,6 +16,7 @@ public class InGameUIManager : MonoBehaviour
     [SerializeField] private GameObject timeSlowIndicator;
 
     private float _tipTimer;
+    private bool _tipHiding;
     
     private void Awake()
     {
@@ -36,7 +37,7 @@ public class InGameUIManager : MonoBehaviour
         {
             _tipTimer -= Time.deltaTime;
         }
-        else if (_tipTimer <= 0 && tipPanel.activeSelf)
+        else if (_tipTimer <= 0 && tipPanel.activeSelf && !_tipHiding)
         {
             HideTip();
         }
@@ -46,6 +47,7 @@ public class InGameUIManager : MonoBehaviour
     {
         tipPanel.SetActive(true);
         _tipTimer = tipDuration;
+        _tipHiding = false;
         tipAnimator.SetTrigger("Display");
         tipTitle.text = title;
         tipText.text = "tip - " + text;
@@ -54,7 +56,8 @@ public class InGameUIManager : MonoBehaviour
     public void HideTip()
     {
         tipAnimator.SetTrigger("FadeOut");
-        this.Invoke(() => tipPanel.SetActive(false), tipAnimator.GetCurrentAnimatorStateInfo(0).length);
+        _tipHiding = true;
+        this.Invoke(() => { if (_tipHiding) tipPanel.SetActive(false); }, tipAnimator.GetCurrentAnimatorStateInfo(0).length);
         _tipTimer = 0;
     }
 

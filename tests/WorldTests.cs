@@ -189,10 +189,18 @@ public class WorldTests : SceneTest
         Run(45);
         Assert.Equal(new[] { "Display" }, animator.triggers);
         Run(8);
-        Assert.Equal("FadeOut", animator.triggers[^1]);
+        Assert.Equal(new[] { "Display", "FadeOut" }, animator.triggers);
         Assert.True(panel.activeSelf);
         Run(12);
         Assert.False(panel.activeSelf);
+
+        // A tip shown while the last one fades stays.
+        ui.ShowTip("Jump", "press space");
+        Run(52);
+        Assert.Equal("FadeOut", animator.triggers[^1]);
+        ui.ShowTip("Crouch", "press down");
+        Run(20);
+        Assert.True(panel.activeSelf);
     }
 
     [Fact]
