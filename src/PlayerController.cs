@@ -90,7 +90,7 @@ public class PlayerController : MonoBehaviour
         _footstepEmission = footstepParticles.emission;
     }
 
-    private void Start()
+    private void OnEnable()
     {
         _playerEvents.OnPlayerDeath += Kill;
         _footstepEmission.rateOverTime = 0;

@@ -69,7 +69,12 @@ namespace UnityEngine
         public bool activeInHierarchy => _active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         internal bool Live => activeInHierarchy && !destroying;
 
-        public void SetActive(bool value) => _active = value;
+        public void SetActive(bool value)
+        {
+            bool wasActive = activeInHierarchy;
+            _active = value;
+            if (wasActive != activeInHierarchy) components.Where(c => c.awoken).ToList().ForEach(c => EngineHost.Call(c, value ? "OnEnable" : "OnDisable"));
+        }
         public bool CompareTag(string value) => tag == value;
         public static GameObject FindGameObjectWithTag(string tag) => EngineHost.objects.FirstOrDefault(o => o.Live && o.tag == tag);
 
