@@ -51,7 +51,7 @@ public class MovingPlatform : MonoBehaviour
         }
     }
 
-    private void oneDrawGizmos()
+    private void OnDrawGizmos()
     {
         Gizmos.DrawLine(pos1.position, pos2.position);
     }
