@@ -50,6 +50,7 @@ public class GolemEnemy : Enemy
     private float _fireOverloadTimer;
     private float _reloadTimer;
     private float _enrageTimer;
+    private bool _enraged;
 
     private AudioSource _audioSource;
     private Animator _animator;
@@ -92,9 +93,10 @@ public class GolemEnemy : Enemy
         _enrageSkull.color = Color.Lerp(Color.white, Color.red, _enrageSkullCurve.Evaluate(_enrageTimer / 12f));
         ScreenShake.instance.Shake(_enrageSkullCurve.Evaluate(_enrageTimer / 12f), 1f);
         
-        if (_enrageTimer >= 12f)
+        if (_enrageTimer >= 12f && !_enraged)
         {
-            // Play Enrage Sound, ScreenShake and after two seconds kill player
+            // Play Enrage Sound, ScreenShake and after two seconds kill player, once
+            _enraged = true;
             _audioSource.PlayOneShot(_enragedSound);
             ScreenShake.instance.Shake(1.5f, 2f);
             this.Invoke(() => FindObjectOfType<PlayerHealth>()?.TakeDamage(100f), 2f);
@@ -138,8 +140,9 @@ public class GolemEnemy : Enemy
     
     /// <summary>
     /// base.TakeDamage applies the 0.25-second cooldown and destroys the object at zero health. The
-    /// defeat flag, the crank and the death sound still run this frame because destruction happens
-    /// later. Any accepted hit, even during Attack, switches the golem to Hurt.
+    /// defeat flag and the crank still run this frame because destruction happens later; the death
+    /// sound plays at the golem's place, since its own source goes with it. Any accepted hit, even
+    /// during Attack, switches the golem to Hurt.
     /// </summary>
     public override bool TakeDamage(float damage)
     {
@@ -147,7 +150,7 @@ public class GolemEnemy : Enemy
         if (Health <= 0) {
             PlayerPrefs.SetInt("GolemDefeated", 1);
             MainLevel.instance.CrankDowned();
-            _audioSource.PlayOneShot(_deathSound);
+            AudioSource.PlayClipAtPoint(_deathSound, transform.position);
         }
         if (tookDamage) {
             _state = State.Hurt;

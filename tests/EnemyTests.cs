@@ -155,7 +155,7 @@ public class EnemyTests : SceneTest
         var health = Object.FindObjectOfType<PlayerHealth>();
         var camera = Camera.main.transform;
         Run(605);
-        Assert.True(Played("_enragedSound"));
+        Assert.Single(_golemAudio.played, clip => clip.name == "_enragedSound");
         Assert.Equal(Color.red, Field<Image>(golem, "_enrageSkull").color);
         Assert.True(camera.position != Vector3.zero);
         Assert.Equal(3f, health.Health);
@@ -181,7 +181,8 @@ public class EnemyTests : SceneTest
         Assert.True(golem == null);
         Assert.Equal(1, PlayerPrefs.GetInt("GolemDefeated"));
         Assert.False(_castleBlock.activeSelf);
-        Assert.Equal(!defeatedBefore, Played("_deathSound"));
+        // The golem's own source goes with it, so the death sound plays from one left in its place.
+        Assert.Equal(!defeatedBefore, Object.FindObjectOfType<AudioSource>()?.played.Single().name == "_deathSound");
     }
 
     private static GameObject Bullet(Vector2 at, int damage)

@@ -31,6 +31,14 @@ namespace UnityEngine
         // Host: every clip played, in order.
         public readonly List<AudioClip> played = new();
         public void PlayOneShot(AudioClip clip) => played.Add(clip);
+
+        // Plays from a new object at that place, which outlives the caller.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var source = new GameObject("One shot audio").AddComponent<AudioSource>();
+            source.transform.position = position;
+            source.PlayOneShot(clip);
+        }
     }
 
     public class ParticleSystem : Component
