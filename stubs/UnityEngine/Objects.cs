@@ -73,8 +73,11 @@ namespace UnityEngine
         {
             bool wasActive = activeInHierarchy;
             _active = value;
-            if (wasActive != activeInHierarchy) components.Where(c => c.awoken).ToList().ForEach(c => EngineHost.Call(c, value ? "OnEnable" : "OnDisable"));
+            if (wasActive != activeInHierarchy) SendToAwoken(value ? "OnEnable" : "OnDisable");
         }
+
+        private void SendToAwoken(string message) => components.Where(c => c.awoken).ToList().ForEach(c => EngineHost.Call(c, message));
+
         public bool CompareTag(string value) => tag == value;
         public static GameObject FindGameObjectWithTag(string tag) => EngineHost.objects.FirstOrDefault(o => o.Live && o.tag == tag);
 
@@ -98,7 +101,7 @@ namespace UnityEngine
         internal override void Kill()
         {
             if (destroyed) return;
-            if (activeInHierarchy) components.Where(c => c.awoken).ToList().ForEach(c => EngineHost.Call(c, "OnDisable"));
+            if (activeInHierarchy) SendToAwoken("OnDisable");
             transform.children.ToList().ForEach(child => child.gameObject.Kill());
             components.ForEach(c => c.Kill());
             transform.parent = null;
