@@ -17,7 +17,6 @@ public class BackgroundParallax : MonoBehaviour
 
     private void Update()
     {
-        Vector2 temp = new Vector2(_startPos.x + multiplier * cameraTransform.position.x, transform.position.y);
-        transform.position = temp;
+        transform.position = new Vector2(_startPos.x + multiplier * cameraTransform.position.x, transform.position.y);
     }
 }

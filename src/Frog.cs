@@ -26,7 +26,7 @@ public class Frog : MonoBehaviour
     {
         // The probe is a thin box one unit wide, from 0.5 to 0.6 units below the pivot, tested
         // only against the Ground layer.
-        _isGrounded = (bool)Physics2D.OverlapArea(
+        _isGrounded = Physics2D.OverlapArea(
             new Vector2(transform.position.x - 0.5f, transform.position.y - 0.5f),
             new Vector2(transform.position.x + 0.5f, transform.position.y - 0.6f), 1 << LayerMask.NameToLayer("Ground"));
 

@@ -319,7 +319,7 @@ public class PlayerController : MonoBehaviour
             
             Collider2D ladderCollider = _currentLadder.GetComponent<Collider2D>();
             
-            if(mod < 0 && _playerState.isClimbingDown && _collider.bounds.min.y <= ladderCollider.bounds.min.y + 0)
+            if(mod < 0 && _playerState.isClimbingDown && _collider.bounds.min.y <= ladderCollider.bounds.min.y)
             {
                 mod = 0;
             }
