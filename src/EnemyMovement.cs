@@ -14,10 +14,10 @@ public class EnemyMovement : MonoBehaviour {
 
     private void Update() {
         // GameManager's TimeScale multiplies every step, so a value of zero halts the patrol.
-        float timeScale = Time.deltaTime * GameManager.instance.TimeScale;
+        float scaledDeltaTime = Time.deltaTime * GameManager.instance.TimeScale;
         if (patrolDestination == 0) {
             // Move to patrol points 0
-            transform.position = Vector2.MoveTowards(transform.position, patrolPoints[patrolDestination].position, moveSpeed * timeScale);
+            transform.position = Vector2.MoveTowards(transform.position, patrolPoints[patrolDestination].position, moveSpeed * scaledDeltaTime);
             
             if (Vector2.Distance(transform.position, patrolPoints[patrolDestination].position) < 0.1f) {
                 if (reverseScale) {
@@ -32,7 +32,7 @@ public class EnemyMovement : MonoBehaviour {
         // second begins at once.
         if (patrolDestination == 1) {
             // Move to patrol points 1
-            transform.position = Vector2.MoveTowards(transform.position, patrolPoints[patrolDestination].position, moveSpeed * timeScale);
+            transform.position = Vector2.MoveTowards(transform.position, patrolPoints[patrolDestination].position, moveSpeed * scaledDeltaTime);
             
             if (Vector2.Distance(transform.position, patrolPoints[patrolDestination].position) < 0.1f) {
                 patrolDestination = 0; 
