@@ -10,18 +10,18 @@ public class CheckpointManager : MonoBehaviour
     private Vector3 _checkpointPosition;
 
     private string _levelName;
-    private string _xPos;
-    private string _yPos;
+    private string _xPosKey;
+    private string _yPosKey;
     
     private void Awake()
     {
         _player = FindObjectOfType<PlayerController>();
         _levelName = SceneManager.GetActiveScene().name;
-        _xPos = _levelName + "_x";
-        _yPos = _levelName + "_y";
+        _xPosKey = _levelName + "_x";
+        _yPosKey = _levelName + "_y";
         
-        _checkpointPosition = new Vector2(PlayerPrefs.GetFloat(_xPos, startPosition.position.x),
-            PlayerPrefs.GetFloat(_yPos, startPosition.position.y)); 
+        _checkpointPosition = new Vector2(PlayerPrefs.GetFloat(_xPosKey, startPosition.position.x),
+            PlayerPrefs.GetFloat(_yPosKey, startPosition.position.y)); 
     }
 
     private void Start()
@@ -33,7 +33,7 @@ public class CheckpointManager : MonoBehaviour
     public void SaveCheckpoint(Vector2 checkpointPosition)
     {
         _checkpointPosition = checkpointPosition;
-        PlayerPrefs.SetFloat(_xPos, _checkpointPosition.x);
-        PlayerPrefs.SetFloat(_yPos, _checkpointPosition.y);
+        PlayerPrefs.SetFloat(_xPosKey, _checkpointPosition.x);
+        PlayerPrefs.SetFloat(_yPosKey, _checkpointPosition.y);
     }
 }
